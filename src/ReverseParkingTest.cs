@@ -125,7 +125,7 @@ public class ReverseParkingTest : MonoBehaviour {
 		{
 			step = 12;
             Debug.Log ("step:" + step);
-            Text.text = "得分：" + Score.CurrentScore * 100 + "分，恭喜合格！";
+            Text.text = "得分：" + Mathf.Round(Score.CurrentScore * 100) + "分，恭喜合格！";
             Vector3 PlayerVector = this.gameObject.transform.position;
             Panel.transform.localPosition = new Vector3(0f, 0f, 0f);
             Camera.transform.position = PlayerVector+new Vector3(5f, 5f, 5f);
