@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public virtual string name { get; set; }
+        public string name { get; set; }
     }
 
     public class GameObject : Object
@@ -77,8 +77,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public string tag => gameObject.tag;
-
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public T GetComponent<T>()
         {
