@@ -43,10 +43,11 @@ public class Drive
     public static Drive Run(string drive, params string[] scripts)
     {
         string[] lines = drive.Split('\n');
-        Drive run = new Drive(scripts, lines.Select(Words).Where(w => w.Length > 1 && (w[0] == "enter" || w[0] == "exit")).Select(w => w[1]));
+        string[][] commands = lines.Select(line => line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)).ToArray();
+        Drive run = new Drive(scripts, commands.Where(w => w.Length > 1 && (w[0] == "enter" || w[0] == "exit")).Select(w => w[1]));
         for (int i = 0; i < lines.Length; i++)
         {
-            string[] words = Words(lines[i]);
+            string[] words = commands[i];
             if (words.Length == 0 || words[0].StartsWith("#"))
             {
                 continue;
@@ -192,11 +193,6 @@ public class Drive
             }
         }
         return outcome.ToString();
-    }
-
-    static string[] Words(string line)
-    {
-        return line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
     }
 
     static float Number(string word)

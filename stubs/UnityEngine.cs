@@ -285,12 +285,11 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Calls the method of that name, private ones included, on each script of the object, and
-        /// tells how many had it. An exception that a script throws is logged and the loop goes on.
+        /// Calls the method of that name, private ones included, on each script of the object. An
+        /// exception that a script throws is logged and the loop goes on.
         /// </summary>
-        public static int Send(GameObject target, string message, params object[] args)
+        public static void Send(GameObject target, string message, params object[] args)
         {
-            int received = 0;
             foreach (MonoBehaviour script in target.scripts)
             {
                 MethodInfo method = script.GetType().GetMethod(message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
@@ -298,7 +297,6 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                received++;
                 try
                 {
                     method.Invoke(script, args);
@@ -308,7 +306,6 @@ namespace UnityEngine
                     Debug.Log(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
                 }
             }
-            return received;
         }
 
         static void SendAll(string message)
