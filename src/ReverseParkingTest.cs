@@ -101,7 +101,6 @@ public class ReverseParkingTest : MonoBehaviour {
 			step = 9;
 			Debug.Log ("step:" + step);
 			if (!IndiactorsOperating) {
-				other.gameObject.SetActive (false);
 				Score.SetScore (0.1f);
 				Debug.Log ("未打转向灯");
 				TextReason.text = TextReason.text + "未正确使用转向灯，扣10分。\n";

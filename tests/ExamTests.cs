@@ -111,6 +111,8 @@ public class ExamTests
         ReverseParkingTest three = Play<ReverseParkingTest>(ReverseParking.Replace("signal Right", "signal Off").Replace("signal Left", "signal Off"));
         Assert.Equal("成绩：70分,不合格！考试结束。", three.Text.text);
         Assert.Equal(0, Time.timeScale);
+        ReverseParkingTest secondEntry = Play<ReverseParkingTest>(ReverseParking.Replace("enter Revers2ndTime", "enter Revers2ndTime\nsignal Off"));
+        Assert.Equal("得分：90分，恭喜合格！", secondEntry.Text.text);
 
         RightAngleTurn turn = Play<RightAngleTurn>("speed 3\nenter ExamBegin\nwait 0.1\nenter Indiactor\nenter Finish");
         Assert.Equal("得分：90分，恭喜合格！", turn.Text.text);
