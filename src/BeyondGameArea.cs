@@ -31,7 +31,7 @@ public class BeyondGameArea : MonoBehaviour
             StartTimer = true;
 			TimerText.transform.localPosition = new Vector3 (0, 0,0);
             //倒计时
-            StartCoroutine(Timer(time));
+            StartCoroutine("Timer", time);
         }
 
     }
@@ -64,8 +64,10 @@ public class BeyondGameArea : MonoBehaviour
     {
         if (other.tag == "GameArea")
         {
-            // Clearing the flag makes the running countdown stop at its next check.
+            // Clearing the flag and stopping the running countdown keeps it from going on after a
+            // new entry.
             StartTimer = false;
+            StopCoroutine("Timer");
             Debug.Log("计时结束");
 			TimerText.transform.localPosition = new Vector3(0,900,0);
 			BeyondGameAreaAudio.Stop();

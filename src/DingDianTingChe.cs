@@ -132,12 +132,9 @@ public class DingDianTingChe : MonoBehaviour
 	void FixedUpdate()
     {
 		Vector3 vel = gameObject.GetComponent<Rigidbody> ().velocity;
-		// Sums the signed velocity components rather than taking a magnitude, so components of
-		// opposite sign can cancel and read as 0.
-		float sum = vel.x + vel.y + vel.z;
-		// Rounding to one decimal makes any sum whose magnitude is below 0.05 count as stopped,
-		// e.g. 0.04 rounds to 0.
-		speed = (float)System.Math.Round ((double)sum, 1);
+		// Rounding to one decimal makes any speed below 0.05 count as stopped, e.g. 0.04 rounds
+		// to 0.
+		speed = (float)System.Math.Round ((double)vel.magnitude, 1);
 		if ( speed == 0 )
         {
             if ( step == 2 || step == 4 )
@@ -191,16 +188,16 @@ public class DingDianTingChe : MonoBehaviour
                 if (!StartTimer)
                 {
                     StartTimer = true;
-                    StartCoroutine (Timer(time));
+                    StartCoroutine ("Timer", time);
                 }
 			}
 		}
 		//计时停止
 		if ( speed != 0 && StartTimer)
         {
-		    // Clearing the flag makes the running Timer loop exit at its next check; the countdown
-		    // restarts from 3 on the next stop.
+		    // Stopping the running Timer at once makes the countdown restart from 3 on the next stop.
 		    StartTimer = false;
+		    StopCoroutine ("Timer");
 			time = 3;
             Debug.Log ( "重新计时");
 		}

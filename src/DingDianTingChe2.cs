@@ -151,8 +151,7 @@ public class DingDianTingChe2 : MonoBehaviour
 	void FixedUpdate ()
 	{
 		Vector3 vel = gameObject.GetComponent<Rigidbody> ().velocity;
-		float sum = vel.x + vel.y + vel.z;
-		speed = (float)System.Math.Round ((double)sum, 1);
+		speed = (float)System.Math.Round ((double)vel.magnitude, 1);
 
 		// Runs in the first physics step in which the stopped car is at step 1, and moving to step
 		// 2 keeps the stop from being scored twice.

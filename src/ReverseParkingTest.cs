@@ -155,12 +155,9 @@ public class ReverseParkingTest : MonoBehaviour {
     }
     void FixedUpdate()
     {
-         // Speed is the signed sum of the velocity components rounded to one decimal, so it reads
-         // 0 whenever that sum lies between -0.05 and 0.05. Components of opposite sign can also
-         // cancel to 0 while the car is moving.
+         // Speed is the velocity's magnitude rounded to one decimal, so it reads 0 below 0.05.
          Vector3 Velocity = this.gameObject.GetComponent<Rigidbody>().velocity;
-        float sum = Velocity[0] + Velocity[1] + Velocity[2];
-        speed = (float)Math.Round((double)sum, 1);
+        speed = (float)Math.Round((double)Velocity.magnitude, 1);
         // Steps 2, 5, 7 and 10 advance only when the car comes to rest. A rest at step 2 ends the
         // drive into the first reverse trigger and starts reversing at step 3.
         if (speed == 0 && step==2)
@@ -214,14 +211,15 @@ public class ReverseParkingTest : MonoBehaviour {
             if (!StartTimer)
             {
                 StartTimer = true;
-                StartCoroutine(Timer(time));   
+                StartCoroutine("Timer", time);   
             }
         }
-        // Any movement clears StartTimer, and the running Timer loop then exits on its next check,
-        // so only a full 3 seconds at rest is penalised.
+        // Any movement clears StartTimer and stops the running Timer, so only a full 3 seconds at
+        // rest is penalised.
         if (speed != 0 && StartTimer == true)
         {
             StartTimer = false;
+            StopCoroutine("Timer");
             time = 3f;
             Debug.Log("重新计时");
         }

@@ -106,15 +106,14 @@ public class RightAngleTurn : MonoBehaviour {
     void FixedUpdate()
     {
         Vector3 vel = gameObject.GetComponent<Rigidbody>().velocity;
-        float sum = vel.x + vel.y + vel.z;
-        speed = (float)System.Math.Round((double)sum, 1);
+        speed = (float)System.Math.Round((double)vel.magnitude, 1);
 
 
         //计时运动
         if (speed == 0 && step == 1 && !StartTimer)
         {
             StartTimer = true;
-            StartCoroutine(Timer(time));
+            StartCoroutine("Timer", time);
 
         }
 
@@ -122,6 +121,7 @@ public class RightAngleTurn : MonoBehaviour {
         if (speed != 0 && StartTimer)
         {
             StartTimer = false;
+            StopCoroutine("Timer");
             time = 3;
             Debug.Log("重新计时");
         }

@@ -118,13 +118,7 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public float this[int index] => index switch
-        {
-            0 => x,
-            1 => y,
-            2 => z,
-            _ => throw new IndexOutOfRangeException("Invalid Vector3 index!")
-        };
+        public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
 
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
@@ -197,6 +191,24 @@ namespace UnityEngine
         {
             Engine.Resume(routine);
         }
+
+        /// <summary>
+        /// Starts the routine that the method of that name returns for the value; StopCoroutine stops
+        /// it by that name.
+        /// </summary>
+        public void StartCoroutine(string methodName, object value)
+        {
+            MethodInfo method = GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            Engine.Resume((IEnumerator)method.Invoke(this, new[] { value }), (this, methodName));
+        }
+
+        /// <summary>
+        /// Stops the routines of this script that were started by that name.
+        /// </summary>
+        public void StopCoroutine(string methodName)
+        {
+            Engine.routines.RemoveAll(r => Equals(r.key, (this, methodName)));
+        }
     }
 
     public static class Time
@@ -242,7 +254,7 @@ namespace UnityEngine
         public const double FixedDeltaTime = 0.02;
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
-        static readonly List<(IEnumerator routine, double due)> routines = new List<(IEnumerator, double)>();
+        internal static readonly List<(IEnumerator routine, double due, object key)> routines = new List<(IEnumerator, double, object)>();
         static double now;
 
         /// <summary>
@@ -279,7 +291,7 @@ namespace UnityEngine
             foreach (var due in routines.Where(r => r.due <= now).ToList())
             {
                 routines.Remove(due);
-                Resume(due.routine);
+                Resume(due.routine, due.key);
             }
             SendAll("LateUpdate");
         }
@@ -316,13 +328,16 @@ namespace UnityEngine
             }
         }
 
-        internal static void Resume(IEnumerator routine)
+        /// <summary>
+        /// The key, where there is one, lets the routine be stopped by the name it was started by.
+        /// </summary>
+        internal static void Resume(IEnumerator routine, object key = null)
         {
             try
             {
                 if (routine.MoveNext())
                 {
-                    routines.Add((routine, now + ((WaitForSeconds)routine.Current).steps));
+                    routines.Add((routine, now + ((WaitForSeconds)routine.Current).steps, key));
                 }
             }
             catch (Exception e)

@@ -100,6 +100,17 @@ public class ExamTests
         ReverseParkingTest parking = Play<ReverseParkingTest>("speed 3\nenter ExamBegin\nspeed 0\nwait 7\nspeed 3\nwait 0.1\nspeed 0\nwait 2.9");
         Assert.Equal("中途停车，扣5分。\n", parking.TextReason.text);
         Assert.Equal(0.95f, Score.CurrentScore);
+
+        // A stop within a second of moving off counts from its own start, and a car moving
+        // diagonally is not stopped.
+        string restopped = "speed 5\nenter ExamBegin\nspeed 0\nwait 0.5\nspeed 5\nwait 0.1\nspeed 0\nwait 2.9";
+        Assert.Equal("", Play<QuXianXingShi>(restopped).Text.text);
+        foreach (string drive in new[] { restopped, "speed 3 0 -3\nenter ExamBegin\nwait 4" })
+        {
+            Assert.Equal("", Play<RightAngleTurn>(drive).Text.text);
+            Assert.Equal("", Play<DingDianTingChe>(drive).Text.text);
+            Assert.Equal("", Play<ReverseParkingTest>(drive).TextReason.text);
+        }
     }
 
     [Fact]
@@ -144,6 +155,7 @@ public class ExamTests
         string loose = "停车后未拉紧手刹，扣10分。\n";
         Assert.Equal(loose, Play<DingDianTingChe2>(StopAndStart("enter Tirgger30CM", "")).TextReason.text);
         Assert.Equal(loose, Play<DingDianTingChe2>(StopAndStart("enter Tirgger30CM", "slider ShouSha 0.9\npress SetHandBrakePulled")).TextReason.text);
+        Assert.Equal("", Play<DingDianTingChe2>("speed 2 0 -2\nenter StopArea\nwait 0.1").TextReason.text);
     }
 
     [Fact]
@@ -153,5 +165,7 @@ public class ExamTests
         Assert.Equal(OffScreen, script.TimerText.transform.localPosition);
         Assert.Equal(OffScreen, script.BeyondGameAreaPanel.localPosition);
         Assert.Equal(1, Time.timeScale);
+        BeyondGameArea back = Play<BeyondGameArea>("enter GameArea\nwait 0.5\nexit GameArea\nwait 0.1\nenter GameArea\nwait 9.5");
+        Assert.Equal(OffScreen, back.BeyondGameAreaPanel.localPosition);
     }
 }
