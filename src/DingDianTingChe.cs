@@ -134,7 +134,7 @@ public class DingDianTingChe : MonoBehaviour
 		Vector3 vel = gameObject.GetComponent<Rigidbody> ().velocity;
 		// Rounding to one decimal makes any speed below 0.05 count as stopped, e.g. 0.04 rounds
 		// to 0.
-		speed = (float)System.Math.Round ((double)vel.magnitude, 1);
+		speed = (float)System.Math.Round (vel.magnitude, 1);
 		if ( speed == 0 )
         {
             if ( step == 2 || step == 4 )

@@ -151,7 +151,7 @@ public class DingDianTingChe2 : MonoBehaviour
 	void FixedUpdate ()
 	{
 		Vector3 vel = gameObject.GetComponent<Rigidbody> ().velocity;
-		speed = (float)System.Math.Round ((double)vel.magnitude, 1);
+		speed = (float)System.Math.Round (vel.magnitude, 1);
 
 		// Runs in the first physics step in which the stopped car is at step 1, and moving to step
 		// 2 keeps the stop from being scored twice.

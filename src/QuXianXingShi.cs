@@ -92,7 +92,7 @@ public class QuXianXingShi : MonoBehaviour {
 	void FixedUpdate ()
 	{
 		Vector3 vel = gameObject.GetComponent<Rigidbody> ().velocity;
-		speed = (float)System.Math.Round ((double)vel.magnitude, 1);
+		speed = (float)System.Math.Round (vel.magnitude, 1);
 
 
 		//计时运动

@@ -157,7 +157,7 @@ public class ReverseParkingTest : MonoBehaviour {
     {
          // Speed is the velocity's magnitude rounded to one decimal, so it reads 0 below 0.05.
          Vector3 Velocity = this.gameObject.GetComponent<Rigidbody>().velocity;
-        speed = (float)Math.Round((double)Velocity.magnitude, 1);
+        speed = (float)Math.Round(Velocity.magnitude, 1);
         // Steps 2, 5, 7 and 10 advance only when the car comes to rest. A rest at step 2 ends the
         // drive into the first reverse trigger and starts reversing at step 3.
         if (speed == 0 && step==2)
