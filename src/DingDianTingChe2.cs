@@ -237,7 +237,7 @@ public class DingDianTingChe2 : MonoBehaviour
 	public void SetHandBrakePulled()
     {
         // The handbrake only counts during step 2 and only with the slider at its end value of 1.
-        if (step == 2 && ShouSha.GetComponent<Slider>().value == 1)
+        if (step == 2 && ShouSha.value == 1)
 
         {
 			handBrakePulled = true;
