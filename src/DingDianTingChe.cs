@@ -217,10 +217,10 @@ public class DingDianTingChe : MonoBehaviour
             {
 				Debug.Log ("计时结束");
 				Text.text = "中途停车,扣100分,成绩不合格";
-                Vector3 cameraPos = this.gameObject.transform.position;
+                Vector3 PlayerVector = this.gameObject.transform.position;
                 Panel.transform.localPosition = new Vector3(0, 0, 0);
-                Camera.transform.position = cameraPos + new Vector3(5, 5, 5);
-                Camera.transform.LookAt(cameraPos);
+                Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
+                Camera.transform.LookAt(PlayerVector);
                 EZReplayManager.get.useReplayGUI = true;
                 if (!music.isPlaying) {
                     music.Play ();

@@ -123,10 +123,10 @@ public class DingDianTingChe2 : MonoBehaviour
         if (other.tag == "Finish")
         {
             Text.text = "得分："+ Mathf.Round(Score.CurrentScore * 100) + "分，恭喜合格！";
-            Vector3 cameraPos = this.gameObject.transform.position;
+            Vector3 PlayerVector = this.gameObject.transform.position;
             Panel.transform.localPosition = new Vector3(0, 0, 0);
-            Camera.transform.position = cameraPos + new Vector3(5, 5, 5);
-            Camera.transform.LookAt(cameraPos);
+            Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
+            Camera.transform.LookAt(PlayerVector);
             GameObject.FindWithTag("UpCamera").GetComponent<Camera>().depth = 2;
             EZReplayManager.get.useReplayGUI = true;
             GongXiHeGe.Play();
@@ -255,10 +255,10 @@ public class DingDianTingChe2 : MonoBehaviour
             if (timerForDDTC == 0)
             {
                 Text.text = "起步超时，成绩不合格！考试结束。";
-                Vector3 cameraPos = this.gameObject.transform.position;
+                Vector3 PlayerVector = this.gameObject.transform.position;
                 Panel.transform.localPosition = new Vector3(0, 0, 0);
-                Camera.transform.position = cameraPos + new Vector3(5, 5, -5);
-                Camera.transform.LookAt(cameraPos);
+                Camera.transform.position = PlayerVector + new Vector3(5, 5, -5);
+                Camera.transform.LookAt(PlayerVector);
                 EZReplayManager.get.useReplayGUI = true;
                 KaoShiChaoShi.Play();
                 Time.timeScale = 0;
@@ -306,10 +306,10 @@ public class DingDianTingChe2 : MonoBehaviour
         {
 			Time.timeScale = 0;
 			Text.text = "成绩：" + Mathf.Round (currentScore * 100).ToString () + "分,不合格！考试结束。";
-			Vector3 cameraPos = this.gameObject.transform.position;
+			Vector3 PlayerVector = this.gameObject.transform.position;
 			Panel.transform.localPosition = new Vector3 (0, 0, 0);
-			Camera.transform.position = cameraPos + new Vector3 (5, 5, -5);
-			Camera.transform.LookAt (cameraPos);
+			Camera.transform.position = PlayerVector + new Vector3 (5, 5, -5);
+			Camera.transform.LookAt (PlayerVector);
 			GameObject.FindWithTag("UpCamera").GetComponent<Camera>().depth = 2;
 			EZReplayManager.get.useReplayGUI = true;
 			AudioFailure.Play ();

@@ -76,10 +76,10 @@ public class QuXianXingShi : MonoBehaviour {
 			// Unlike the other maneuvers the score is not rounded, so float digits can show in the
 			// text.
 			Text.text = "得分：" + Score.CurrentScore * 100 + "分，恭喜合格！";
-            Vector3 cameraPos = this.gameObject.transform.position;
+            Vector3 PlayerVector = this.gameObject.transform.position;
             Panel.transform.localPosition = new Vector3(0, 0, 0);
-            Camera.transform.position = cameraPos + new Vector3(5, 5, 5);
-            Camera.transform.LookAt(cameraPos);
+            Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
+            Camera.transform.LookAt(PlayerVector);
             GameObject.FindWithTag("UpCamera").GetComponent<Camera>().depth = 2;
             EZReplayManager.get.useReplayGUI = true;
             GongXiHeGe.Play();
@@ -124,10 +124,10 @@ public class QuXianXingShi : MonoBehaviour {
             {
 				Debug.Log ("计时结束");
 				Text.text = "中途停车,扣100分,成绩不合格";
-                Vector3 cameraPos = this.gameObject.transform.position;
+                Vector3 PlayerVector = this.gameObject.transform.position;
                 Panel.transform.localPosition = new Vector3(0, 0, 0);
-                Camera.transform.position = cameraPos + new Vector3(5, 5, 5);
-                Camera.transform.LookAt(cameraPos);
+                Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
+                Camera.transform.LookAt(PlayerVector);
                 EZReplayManager.get.useReplayGUI = true;
                 if (!AudioZhongTuTingChe.isPlaying) {
                     AudioZhongTuTingChe.Play ();
@@ -155,10 +155,10 @@ public class QuXianXingShi : MonoBehaviour {
         {
 			Time.timeScale = 0;
 			Text.text = "成绩：" + Mathf.Round (currentScore * 100).ToString () + "分,不合格！考试结束。";
-			Vector3 cameraPos = this.gameObject.transform.position;
+			Vector3 PlayerVector = this.gameObject.transform.position;
 			Panel.transform.localPosition = new Vector3 (0, 0, 0);
-			Camera.transform.position = cameraPos + new Vector3 (5, 5, 5);
-			Camera.transform.LookAt (cameraPos);
+			Camera.transform.position = PlayerVector + new Vector3 (5, 5, 5);
+			Camera.transform.LookAt (PlayerVector);
 			GameObject.FindWithTag("UpCamera").GetComponent<Camera>().depth = 2;
 			EZReplayManager.get.useReplayGUI = true;
 			AudioFailure.Play ();

@@ -91,10 +91,10 @@ public class RightAngleTurn : MonoBehaviour {
 			step = 2;
 		
             Text.text = "得分："+ Mathf.Round(Score.CurrentScore * 100) + "分，恭喜合格！";
-            Vector3 cameraPos = this.gameObject.transform.position;
+            Vector3 PlayerVector = this.gameObject.transform.position;
             Panel.transform.localPosition = new Vector3(0, 0, 0);
-            Camera.transform.position = cameraPos + new Vector3(5, 5, 5);
-            Camera.transform.LookAt(cameraPos);
+            Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
+            Camera.transform.LookAt(PlayerVector);
             GameObject.FindWithTag("UpCamera").GetComponent<Camera>().depth = 2;
             EZReplayManager.get.useReplayGUI = true;
             GongXiHeGe.Play();
@@ -141,10 +141,10 @@ public class RightAngleTurn : MonoBehaviour {
             {
                 Debug.Log("计时结束");
 				Text.text = "中途停车,扣100分,成绩不合格";
-                Vector3 cameraPos = this.gameObject.transform.position;
+                Vector3 PlayerVector = this.gameObject.transform.position;
                 Panel.transform.localPosition = new Vector3(0, 0, 0);
-                Camera.transform.position = cameraPos + new Vector3(5, 5, 5);
-                Camera.transform.LookAt(cameraPos);
+                Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
+                Camera.transform.LookAt(PlayerVector);
                 EZReplayManager.get.useReplayGUI = true;
 				if (music.isPlaying) {
 				} else {
