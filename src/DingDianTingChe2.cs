@@ -248,11 +248,11 @@ public class DingDianTingChe2 : MonoBehaviour
     /// Starts from the given number of seconds and ends early once the car leaves step 2; each tick
     /// of 0.04 * 5 + 0.8 = 1 second eases the text scale back down from 1.1.
     /// </summary>
-    IEnumerator timerForDDTC(float timerForDDTC)
+    IEnumerator timerForDDTC(float timeForDDTC)
     {
-        while (timerForDDTC >= 0 && step == 2)
+        while (timeForDDTC >= 0 && step == 2)
         {
-            if (timerForDDTC == 0)
+            if (timeForDDTC == 0)
             {
                 Text.text = "起步超时，成绩不合格！考试结束。";
                 Vector3 PlayerVector = this.gameObject.transform.position;
@@ -265,13 +265,13 @@ public class DingDianTingChe2 : MonoBehaviour
 				break;
             }
             // From 10 seconds left and below, the number turns red.
-            if (timerForDDTC < 11)
+            if (timeForDDTC < 11)
             {
                 timeForDDTCText.color = Color.red;
             }
-            timerForDDTC--;
+            timeForDDTC--;
             timeForDDTCText.transform.localScale = new Vector3(1.1f, 1.1f, 0);
-			timeForDDTCText.text = ((int)timerForDDTC).ToString ();
+			timeForDDTCText.text = ((int)timeForDDTC).ToString ();
 
             yield return new WaitForSeconds(0.04f);
             timeForDDTCText.transform.localScale = new Vector3(1.07f, 1.07f, 0);
