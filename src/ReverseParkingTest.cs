@@ -261,7 +261,7 @@ public class ReverseParkingTest : MonoBehaviour {
                 }
                 Score.SetScore(0.05f);
                 TextReason.text = TextReason.text + "中途停车，扣5分。\n";
-                // StartTimer stays true after the penalty, so line 201 starts no new Timer until
+                // StartTimer stays true after the penalty, so FixedUpdate starts no new Timer until
                 // the car has moved. One stop therefore costs at most one deduction.
                 StartTimer = true;
                 time = 3f;

@@ -146,8 +146,7 @@ public class RightAngleTurn : MonoBehaviour {
                 Camera.transform.position = PlayerVector + new Vector3(5, 5, 5);
                 Camera.transform.LookAt(PlayerVector);
                 EZReplayManager.get.useReplayGUI = true;
-				if (music.isPlaying) {
-				} else {
+				if (!music.isPlaying) {
 					music.Play ();
 				}
 				Time.timeScale = 0;
