@@ -27,7 +27,7 @@ public class DingDianTingChe : MonoBehaviour
     float time;
     public AudioSource music ;
     string BuDaoWei = string.Empty;
-    string HorizontlBuDaoWei = string.Empty;
+    string HorizontalBuDaoWei = string.Empty;
     public Text Text;
     public Text Text2;
 
@@ -97,7 +97,7 @@ public class DingDianTingChe : MonoBehaviour
         if (other.tag == "Left" )
         {
 			other.transform.localPosition = new Vector3 (0, -10, 0);
-			HorizontlBuDaoWei = "停车超过边线30公分扣10分！";
+			HorizontalBuDaoWei = "停车超过边线30公分扣10分！";
             Debug.Log("step:" + step );
 		}
 
@@ -141,7 +141,7 @@ public class DingDianTingChe : MonoBehaviour
             {
 				BuDaoWei = "前后不到位扣10分！";
                 StartTimer = true;
-				Text2.text = HorizontlBuDaoWei + BuDaoWei;
+				Text2.text = HorizontalBuDaoWei + BuDaoWei;
                 Debug.Log("step:" + step );
 			}
 		}
@@ -151,7 +151,7 @@ public class DingDianTingChe : MonoBehaviour
             StartTimer = true;
             BuDaoWei = "前后到位不扣分！！";
             Debug.Log("step:" + step );
-            Text2.text = HorizontlBuDaoWei + BuDaoWei;
+            Text2.text = HorizontalBuDaoWei + BuDaoWei;
         }
     
         //倒车入库1

@@ -34,7 +34,7 @@ public class RightAngleTurn : MonoBehaviour {
     public static bool Lights = false;
 
 	bool Step1Lights;
-	bool Step2Ligths;
+	bool Step2Lights;
 	bool IndiactorsOperating;
 	public Text TextReason;
    
